@@ -68,7 +68,7 @@ public class InappPurchases : MonoBehaviour
 			removeads.SetActive (false);
 		}
 
-		if (PlayerPrefs.GetInt ("levels") >= 20) {
+		if (PlayerPrefs.GetInt ("levels") >= 19) {
 			unlocklevels.SetActive (false);
 		}
 

@@ -62,6 +62,14 @@ public class StartGame : MonoBehaviour
         MainCanvas.gameObject.SetActive(true);
         GameModes.gameObject.SetActive(false);
         Loading.gameObject.SetActive(false);
+        if (PlayerPrefs.GetInt("unlock") == 1)
+        {
+            japanUnlock.SetActive(false);
+        }
+        if (PlayerPrefs.GetInt("unlockBeach") == 1)
+        {
+            BeachUnlock.SetActive(false);
+        }
             // After a completed level, the menu opens straight onto the level list instead of the
             // main canvas.
             if(MenuScript.isLevelComplete)
@@ -330,6 +338,7 @@ public class StartGame : MonoBehaviour
         public void ModeFuel()
         {
             Mode = "fuel";
+            currentMode = Mode;
             PlayerPrefs.SetString("mode", Mode);
             // The patch is written together with the mode, so both come from the same menu
             // session.
@@ -344,6 +353,7 @@ public class StartGame : MonoBehaviour
         public void ModeTime()
         {
             Mode = "time";
+            currentMode = Mode;
             PlayerPrefs.SetString("mode", Mode);
             PlayerPrefs.SetInt("Patch", Patch);
             if (PlayerPrefs.GetInt("Removeads", 0) == 0)
@@ -356,6 +366,7 @@ public class StartGame : MonoBehaviour
         public void ModeTraffic()
         {
             Mode = "traffic";
+            currentMode = Mode;
             PlayerPrefs.SetString("mode", Mode);
             PlayerPrefs.SetInt("Patch", Patch);
             if (PlayerPrefs.GetInt("Removeads", 0) == 0)
@@ -490,7 +501,7 @@ public class StartGame : MonoBehaviour
             if (PlayerPrefs.GetInt("coins") >= 50000)
             {
                 PlayerPrefs.SetInt("coins", (PlayerPrefs.GetInt("coins")) - 50000);
-                PlayerPrefs.SetInt("unlock2", 1);
+                PlayerPrefs.SetInt("unlockBeach", 1);
                 BeachUnlock.SetActive(false);
             }
             else
