@@ -118,7 +118,7 @@ public static class Host
         if (o.GetComponent<WheelCollider>() != null)
             line += " steer " + o.GetComponent<WheelCollider>().steerAngle.ToString("F1");
         if (!inCanvas)
-            line += " at " + t.position + " turned " + t.localEulerAngles;
+            line += " at " + t.position + (t.localEulerAngles.Equals(default(Vector3)) ? "" : " turned " + t.localEulerAngles);
         Console.WriteLine(line);
         foreach (var c in t.children)
             Show(c, indent + "  ", inCanvas);
@@ -167,7 +167,7 @@ public static class Host
         menu.BGMusic = Add<AudioSource>("BGMusic").gameObject;
 
         // The level list is both the parent and the root of LevelsToUnlock.
-        menu.LevelsToUnlock = New("LevelsToUnlock", New("LevelList", null, false));
+        menu.LevelsToUnlock = New("LevelsToUnlock", Add<Canvas>("LevelList", null, false).gameObject);
         for (int i = 0; i < 20; i++)
             Add<Button>("Level" + i, menu.LevelsToUnlock).interactable = false;
 

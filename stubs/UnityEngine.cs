@@ -33,7 +33,8 @@ namespace UnityEngine
     {
         static readonly System.Random random = new System.Random();
         public static int Range(int min, int max) => random.Next(min, max);
-        public static float Range(float min, float max) => min + (max - min) * (float)random.NextDouble();
+        // Both ends included.
+        public static float Range(float min, float max) => min + (max - min) * random.Next(int.MaxValue) / (float)(int.MaxValue - 1);
     }
 
     public static class Debug
