@@ -111,12 +111,12 @@ public static class Host
             return;
         inCanvas |= o.GetComponent<Canvas>() != null;
         string line = indent + o.name;
-        if (o.GetComponent<Text>() != null)
-            line += " \"" + o.GetComponent<Text>().text + "\"";
-        if (o.GetComponent<Button>() != null)
-            line += o.GetComponent<Button>().interactable ? " [enabled]" : " [disabled]";
-        if (o.GetComponent<WheelCollider>() != null)
-            line += " steer " + o.GetComponent<WheelCollider>().steerAngle.ToString("F1");
+        if (o.GetComponent<Text>() is Text text)
+            line += " \"" + text.text + "\"";
+        if (o.GetComponent<Button>() is Button button)
+            line += button.interactable ? " [enabled]" : " [disabled]";
+        if (o.GetComponent<WheelCollider>() is WheelCollider wheel)
+            line += " steer " + wheel.steerAngle.ToString("F1");
         if (!inCanvas)
             line += " at " + t.position + (t.localEulerAngles.Equals(default(Vector3)) ? "" : " turned " + t.localEulerAngles);
         Console.WriteLine(line);

@@ -76,9 +76,8 @@ namespace UnityEngine
                 {
                     values = new Dictionary<string, string>();
                     if (File.Exists(file))
-                        foreach (var line in File.ReadAllLines(file))
-                            if (line.Contains('='))
-                                values[line.Substring(0, line.IndexOf('='))] = line.Substring(line.IndexOf('=') + 1);
+                        foreach (var pair in File.ReadAllLines(file).Select(line => line.Split('=', 2)).Where(pair => pair.Length == 2))
+                            values[pair[0]] = pair[1];
                 }
                 return values;
             }
@@ -317,11 +316,9 @@ namespace UnityEngine
         /// <summary>Runs one frame; true when it ended by loading a scene.</summary>
         public static bool Frame()
         {
-            foreach (var a in later.ToList())
-            {
-                later.Remove(a);
-                a();
-            }
+            var answers = later.ToList();
+            later.Clear();
+            answers.ForEach(a => a());
             behaviours.RemoveAll(b => b.gameObject.destroyed);
             foreach (var b in behaviours.ToList())
                 if (!b.started && Runs(b))
