@@ -13,7 +13,8 @@ public class Lane : MonoBehaviour {
 	}
 	// Use this for initialization
 	void Start () {
-		Application.LoadLevel (1);
+		if (Application.loadedLevel == 0)
+			Application.LoadLevel (1);
 		vector = transform.localEulerAngles;
 		rot ();
 	}

@@ -48,6 +48,9 @@ public class QuitePanel : MonoBehaviour {
     
 		isquite = false;
 		quitePanel.SetActive (false);
+		if (PlayerPrefs.GetInt ("Removeads", 0) == 0) {
+			AdsManager.Instance.hideBanner ();
+		}
 
     }
 

@@ -454,7 +454,7 @@ public class StartGame : MonoBehaviour
            if (isSound)
            {
                PlayerPrefs.SetInt("SOUND", 1);
-               BGMusic.gameObject.SetActive(true);
+               BGMusic.gameObject.SetActive(isMusic);
                SoundButtonOn.gameObject.SetActive(true);
                SoundButtonOff.gameObject.SetActive(false);
            }

@@ -170,6 +170,8 @@ public class GameTests
         Assert.Equal(0, PlayerPrefs.GetInt("SOUND"));
         Assert.True(Shown("MusicOff") && Shown("SoundOff") && Shown("Help"));
         Assert.False(Shown("MusicOn") || Shown("SoundOn") || Shown("BGMusic"));
+        Do("click Sound");
+        Assert.False(Shown("BGMusic"));
         Do("click Music", "click help", "click Setting");
         Assert.Equal(1, PlayerPrefs.GetInt("MUSIC"));
         Assert.True(Find("MusicOn").activeSelf && Shown("BGMusic"));
@@ -371,10 +373,12 @@ public class GameTests
     public void Lane_TurnsAndPushesVehicles()
     {
         Boot();
-        Engine.Load(0);
-        var lane = Find("Lane");
+        Engine.Load(2);
+        var lane = new GameObject("Lane");
         lane.transform.localEulerAngles = new Vector3(0, 90, 0);
+        lane.AddComponent<Lane>();
         Engine.Frame();
+        Assert.Equal(2, Application.loadedLevel);
         var car = new GameObject("car") { tag = "Vehicles" };
         var other = new GameObject("tree");
         lane.SendMessage("OnTriggerEnter", car.AddComponent<Collider>());
