@@ -22,22 +22,18 @@ public class FuelController : MonoBehaviour
 	public float objectsMinRotation = -45f;
 	public float objectsMaxRotation = 45.0f;
 
-	/// <summary>
-	/// Destroys road segments behind this object and appends one new segment per physics step while
-	/// none starts beyond the look-ahead point.
-	/// </summary>
 	void AddObject(float lastObjectZ)
 	{
 		int randomIndex = Random.Range(0, availableObjects.Length);
 		GameObject obj = Instantiate(availableObjects[randomIndex]) as GameObject;
 
-		// farhtestObjectZ is 0 when the list is empty, so the first pickup lands one gap past z =
+		// farthestObjectZ is 0 when the list is empty, so the first pickup lands one gap past z =
 		// 0. With min and max both 500, every gap is exactly 500.
 		float objectZ = lastObjectZ + Random.Range(objectsMinDistance, objectsMaxDistance);
-		float randomZ = Random.Range(objectsMinZ, objectsMaxZ);
+		float randomX = Random.Range(objectsMinZ, objectsMaxZ);
 
 		// The random value goes into x, the sideways offset across the road.
-		obj.transform.position = new Vector3(randomZ, 0.03f, objectZ);
+		obj.transform.position = new Vector3(randomX, 0.03f, objectZ);
 
 		objects.Add(obj);
 
@@ -48,7 +44,7 @@ public class FuelController : MonoBehaviour
 		float playerZ = transform.position.z;
 		float removeObjectsZ = playerZ - screenWidthInPoints;
 		float addObjectsZ = playerZ + screenWidthInPoints;
-		float farhtestObjectZ = 0f;
+		float farthestObjectZ = 0f;
 
 		List<GameObject> objectsToRemove = new List<GameObject>();
 
@@ -56,7 +52,7 @@ public class FuelController : MonoBehaviour
 		{
 			float objZ = obj.transform.position.z;
 
-			farhtestObjectZ = Mathf.Max(farhtestObjectZ, objZ);
+			farthestObjectZ = Mathf.Max(farthestObjectZ, objZ);
 
 			if (objZ < removeObjectsZ)
 			{
@@ -70,9 +66,9 @@ public class FuelController : MonoBehaviour
 			Destroy(obj);
 		}
 
-		if (farhtestObjectZ < addObjectsZ)
+		if (farthestObjectZ < addObjectsZ)
 		{
-			AddObject(farhtestObjectZ);
+			AddObject(farthestObjectZ);
 		}
 
 	}

@@ -11,16 +11,16 @@ public class GroundController : MonoBehaviour {
 
 	private float screenWidthInPoints;
 
-	int i;
+	int roomCount;
 
-	void AddRoom(float farhtestRoomEndX) {
+	void AddRoom(float farthestRoomEndZ) {
 
 		int randomRoomIndex = Random.Range(0, availableRooms.Length);
 		// The result is always the counter's choice, in the sequence 0,0,0,1, then 0,0,1
-		// repeating, because i restarts at 0 and is then incremented.
-		if (i >= 3) {
+		// repeating, because roomCount restarts at 0 and is then incremented.
+		if (roomCount >= 3) {
 			randomRoomIndex = 1;
-			i = 0;
+			roomCount = 0;
 		} else {
 			randomRoomIndex = 0;
 		}
@@ -32,14 +32,18 @@ public class GroundController : MonoBehaviour {
 
 		// Centring half a length past the current end makes the new segment start exactly where
 		// the last one ends.
-		float roomCenter = farhtestRoomEndX + roomWidth * 0.5f;
+		float roomCenter = farthestRoomEndZ + roomWidth * 0.5f;
 
 		room.transform.position = new Vector3(0, 0, roomCenter);
 
 		currentRooms.Add(room);
 
-		i++;
+		roomCount++;
 	}
+	/// <summary>
+	/// Destroys road segments behind this object and appends one new segment per physics step while
+	/// none starts beyond the look-ahead point.
+	/// </summary>
 	void GenerateRoomIfRequired() {
 		List<GameObject> roomsToRemove = new List<GameObject>();
 
@@ -47,25 +51,25 @@ public class GroundController : MonoBehaviour {
 
 		float playerZ = transform.position.z;
 
-		float removeRoomX = playerZ - screenWidthInPoints;
-		float addRoomX = playerZ + screenWidthInPoints;
+		float removeRoomZ = playerZ - screenWidthInPoints;
+		float addRoomZ = playerZ + screenWidthInPoints;
 		// With no segments, the first one starts at z = 0.
-		float farhtestRoomEndX = 0;
+		float farthestRoomEndZ = 0;
 
 		foreach(var room in currentRooms) {
 			float roomWidth = room.transform.Find("floor").localScale.z;
-			float roomStartX = room.transform.position.z - (roomWidth * 0.5f);
-			float roomEndX = roomStartX + roomWidth;
+			float roomStartZ = room.transform.position.z - (roomWidth * 0.5f);
+			float roomEndZ = roomStartZ + roomWidth;
 
-			if (roomStartX > addRoomX) {
+			if (roomStartZ > addRoomZ) {
 				addRooms = false;
 			}
 
-			if (roomEndX < removeRoomX) {
+			if (roomEndZ < removeRoomZ) {
 				roomsToRemove.Add(room);
 			}
 
-			farhtestRoomEndX = Mathf.Max(farhtestRoomEndX, roomEndX);
+			farthestRoomEndZ = Mathf.Max(farthestRoomEndZ, roomEndZ);
 		}
 
 		foreach(var room in roomsToRemove) {
@@ -74,7 +78,7 @@ public class GroundController : MonoBehaviour {
 		}
 
 		if (addRooms) {
-			AddRoom(farhtestRoomEndX);
+			AddRoom(farthestRoomEndZ);
 		}
 	}
 	void Start() {
