@@ -49,19 +49,19 @@ public class InappPurchases : MonoBehaviour
         
 			// Map SKU for each store
 			OpenIAB.mapSku(SKU, OpenIAB_Android.STORE_GOOGLE, SKU);
-		    Options o = new Options();
+		    Options options = new Options();
      
-			o.verifyMode = OptionsVerifyMode.VERIFY_EVERYTHING;
-			o.prefferedStoreNames =  new string[] { OpenIAB_Android.STORE_GOOGLE };
-			o.availableStoreNames =  new string[] { OpenIAB_Android.STORE_GOOGLE};
-			o.storeKeys = new Dictionary<string, string>{
+			options.verifyMode = OptionsVerifyMode.VERIFY_EVERYTHING;
+			options.prefferedStoreNames =  new string[] { OpenIAB_Android.STORE_GOOGLE };
+			options.availableStoreNames =  new string[] { OpenIAB_Android.STORE_GOOGLE};
+			options.storeKeys = new Dictionary<string, string>{
 				{OpenIAB_Android.STORE_GOOGLE,PublicKey
 				}
 			};
 
-			o.storeSearchStrategy = SearchStrategy.INSTALLER_THEN_BEST_FIT;
+			options.storeSearchStrategy = SearchStrategy.INSTALLER_THEN_BEST_FIT;
 			
-			OpenIAB.init(o);
+			OpenIAB.init(options);
         }
 
 		if (PlayerPrefs.GetInt ("Removeads") >= 1) {

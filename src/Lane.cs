@@ -1,12 +1,12 @@
 using UnityEngine;
 
 public class Lane : MonoBehaviour {
-	private Vector3 vector;
+	private Vector3 vehicleRotation;
 	void OnTriggerEnter(Collider col){
 
 		if (col.gameObject .tag == "Vehicles") {
 			print ("Vehicles");
-			col.transform.localEulerAngles = vector;
+			col.transform.localEulerAngles = vehicleRotation;
 			col.transform.localPosition+=transform.forward*20f*Time.deltaTime;
 		}
 
@@ -15,7 +15,7 @@ public class Lane : MonoBehaviour {
 	void Start () {
 		if (Application.loadedLevel == 0)
 			Application.LoadLevel (1);
-		vector = transform.localEulerAngles;
+		vehicleRotation = transform.localEulerAngles;
 		rot ();
 	}
 	
@@ -25,6 +25,6 @@ public class Lane : MonoBehaviour {
 	}
 
 	public void rot(){
-		vector = vector + new Vector3 (0f, 180f,0f); 
+		vehicleRotation = vehicleRotation + new Vector3 (0f, 180f,0f); 
 	}
 }
