@@ -25,7 +25,6 @@ public class BikeRotation : MonoBehaviour
         float tiltAroundY;
 
         float tiltAroundZ = Input.acceleration.x;
-        tiltAroundZ = Input.acceleration.x;
 
         if (tiltAroundZ < -0.5f && tiltAroundZ < 0.0f)
         {

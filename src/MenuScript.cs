@@ -131,7 +131,7 @@ public class MenuScript : MonoBehaviour
 	/// </summary>
 	public void GameOver()
 	{
-		CoinNearMiss = (int)PlayerMovement.NearMiss;
+		CoinNearMiss = PlayerMovement.NearMiss;
 		CoinDistance = (int)PlayerMovement.distCoin;
 		CoinScore = (int)PlayerMovement.ScrCoin;
 		CoinHighSpeed = (int)PlayerMovement.speedCoin;

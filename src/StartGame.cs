@@ -99,11 +99,9 @@ public class StartGame : MonoBehaviour
                // The choice is saved even when the bike is still locked, so the next Start shows
                // this bike.
                PlayerPrefs.SetInt("bike", CurrentBike);
-        int value;
         // The displayed price is index times 5000: bike 2 shows "10000 $". This matches the
         // amounts charged in PurchasBike.
-        value = (CurrentBike * 5000);
-        Lock.transform.GetChild(0).GetChild(0).GetComponent<Text>().text = value.ToString() + " $";
+        Lock.transform.GetChild(0).GetChild(0).GetComponent<Text>().text = (CurrentBike * 5000).ToString() + " $";
         // Bike 0 has no unlock key and no price, so its lock is always hidden.
         if (CurrentBike == 0)
                {
@@ -169,9 +167,7 @@ public class StartGame : MonoBehaviour
                }
                Bikes[CurrentBike].SetActive(true);
                PlayerPrefs.SetInt("bike", CurrentBike);
-        int value;
-        value = (CurrentBike * 5000);
-        Lock.transform.GetChild(0).GetChild(0).GetComponent<Text>().text = value.ToString() + " $";
+        Lock.transform.GetChild(0).GetChild(0).GetComponent<Text>().text = (CurrentBike * 5000).ToString() + " $";
         if (CurrentBike == 0)
                {
                    Lock.transform.parent.gameObject.SetActive(false);
@@ -401,7 +397,6 @@ public class StartGame : MonoBehaviour
             MainCanvas.gameObject.SetActive(false);
             GameModes.gameObject.SetActive(true);
             Loading.gameObject.SetActive(false);
-            LevelsToUnlock.transform.parent.gameObject.SetActive(false);
             LevelsToUnlock.transform.parent.gameObject.SetActive(false);
     }
        public void Modeback()
