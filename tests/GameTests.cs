@@ -10,7 +10,7 @@ using Xunit;
 // The engine's state is static, so the tests run one at a time.
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
-/// <summary>One test a job of ../shared/jobs.md, each driving the program as a player does.</summary>
+/// <summary>Tests that drive the program as a player does.</summary>
 public class GameTests
 {
     readonly StringWriter log = new StringWriter();
